@@ -1,0 +1,24 @@
+using System.Linq;
+using Zalvotia.Ics.AsphaltMixingStation.Records;
+using Microsoft.EntityFrameworkCore;
+using Volo.Abp;
+using Volo.Abp.EntityFrameworkCore;
+
+namespace Zalvotia.Ics.AsphaltMixingStation.Records;
+
+/// <summary>
+/// Query extension for batch records; both branches return the query unchanged, so include has no
+/// effect here.
+/// </summary>
+public static class AsphaltMixingStationRecordEfCoreQueryableExtensions
+{
+    public static IQueryable<AsphaltMixingStationRecord> IncludeDetails(this IQueryable<AsphaltMixingStationRecord> queryable, bool include = true)
+    {
+        if (!include)
+        {
+            return queryable;
+        }
+
+        return queryable;
+    }
+}
