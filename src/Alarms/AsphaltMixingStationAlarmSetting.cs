@@ -1,0 +1,8 @@
+using System;
+using Volo.Abp.Domain.Entities;
+
+namespace Zalvotia.Ics.AsphaltMixingStation.Alarms;
+
+public class AsphaltMixingStationAlarmSetting : Entity<Guid>
+{
+}
