@@ -3,6 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Volo.Abp.Caching;
+using Volo.Abp.DependencyInjection;
 using Volo.Abp.Domain.Entities.Events;
 using Volo.Abp.EventBus;
 
@@ -10,7 +11,7 @@ namespace Zalvotia.Ics.AsphaltMixingStation.LocalEventHandlers;
 /// <summary>
 /// EntityChangedEventData covers create, update and delete alike, so all three invalidate.
 /// </summary>
-public class AsphaltMixingStationClientRecipeLocalEventHandler : ILocalEventHandler<EntityChangedEventData<AsphaltMixingStationClientRecipe>>
+public class AsphaltMixingStationClientRecipeLocalEventHandler : ILocalEventHandler<EntityChangedEventData<AsphaltMixingStationClientRecipe>>, ITransientDependency
 {
     private readonly IDistributedCache<List<AsphaltMixingStationClientRecipe>, Guid> _listCache;
 
