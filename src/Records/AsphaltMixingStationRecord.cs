@@ -17,9 +17,9 @@ public class AsphaltMixingStationRecord : Entity<Guid>
     public virtual AsphaltMixingStationAlarmLevel MaxAlarmLevel { get; set; }
     public virtual bool IsQualified { get; set; }
     public virtual AsphaltMixingStationAlarmLevel AlarmLevelYSB { get; set; }
-    public virtual string AlarmSettingYSB { get; set; }
+    public virtual string? AlarmSettingYSB { get; set; }
     public virtual AsphaltMixingStationAlarmLevel AlarmLevelGL { get; set; }
-    public virtual string AlarmSettingGL { get; set; }
+    public virtual string? AlarmSettingGL { get; set; }
     public virtual AsphaltMixingStationAlarmLevel AlarmLevelKF { get; set; }
-    public virtual string AlarmSettingKF { get; set; }
+    public virtual string? AlarmSettingKF { get; set; }
 }
