@@ -24,9 +24,9 @@ public class AsphaltMixingStationEntityFrameworkCoreModule : AbpModule
             options.AddRepository<AsphaltMixingStationDetail, AsphaltMixingStationDetailRepository>();
             // Client, alarm setting and recipe repositories carry their own lookups; without these
             // mappings those methods would not be reachable through injection.
-            options.AddRepository<AsphaltMixingStationClient, AsphaltMixingStationClientRepository>(); ;
-            options.AddRepository<AsphaltMixingStationAlarmSetting, AsphaltMixingStationAlarmSettingRepository>(); ;
-            options.AddRepository<AsphaltMixingStationClientRecipe, AsphaltMixingStationClientRecipeRepository>(); ;
+            options.AddRepository<AsphaltMixingStationClient, AsphaltMixingStationClientRepository>();
+            options.AddRepository<AsphaltMixingStationAlarmSetting, AsphaltMixingStationAlarmSettingRepository>();
+            options.AddRepository<AsphaltMixingStationClientRecipe, AsphaltMixingStationClientRecipeRepository>();
         });
     }
 }
