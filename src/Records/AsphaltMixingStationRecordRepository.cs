@@ -72,22 +72,22 @@ public class AsphaltMixingStationRecordRepository : EfCoreRepository<IAsphaltMix
 
         // Recipes are looked up by plant id and recipe name. Without a match, every alarm level
         // keeps the value it already had and only the total is worked out again.
-        var recipeDto = await clientRecipeRepository.GetAsync(client.Id, entity.Recipe);
-        if (recipeDto != null)
+        var clientRecipe = await clientRecipeRepository.GetAsync(client.Id, entity.Recipe);
+        if (clientRecipe != null)
         {
             #region 油石比报警阶层
 
             // A recipe ratio of zero or less keeps the design ratio already on the record.
-            if (recipeDto.YouShiBi > 0)
+            if (clientRecipe.YouShiBi > 0)
             {
-                entity.DesignAsphaltContent = recipeDto.YouShiBi;
+                entity.DesignAsphaltContent = clientRecipe.YouShiBi;
             }
 
             entity.AlarmLevelYSB = AsphaltMixingStationAlarmLevel.Normal;
             // The limits are stored as a JSON array in the order low general, low severe, low
             // fatal, high general, high severe, high fatal. Readers of AlarmSetting fields rely on
             // this order.
-            entity.AlarmSettingYSB = jsonSerializer.Serialize(new [] { recipeDto.YouShiBiFC, recipeDto.YouShiBiFZ, recipeDto.YouShiBiFG, recipeDto.YouShiBiC, recipeDto.YouShiBiZ, recipeDto.YouShiBiG });
+            entity.AlarmSettingYSB = jsonSerializer.Serialize(new [] { clientRecipe.YouShiBiFC, clientRecipe.YouShiBiFZ, clientRecipe.YouShiBiFG, clientRecipe.YouShiBiC, clientRecipe.YouShiBiZ, clientRecipe.YouShiBiG });
 
             // With no positive design ratio the ratio check is skipped and AlarmLevelYSB stays
             // Normal.
@@ -102,16 +102,16 @@ public class AsphaltMixingStationRecordRepository : EfCoreRepository<IAsphaltMix
                     // The low limits are negative and are tested from widest to narrowest.
                     // Boundaries count as exceeded here (<=, >=), unlike the aggregate and powder
                     // checks, which use strict comparisons.
-                    if (deviation <= recipeDto.YouShiBiFC)
+                    if (deviation <= clientRecipe.YouShiBiFC)
                     {
                         entity.AlarmType |= AsphaltMixingStationAlarmType.OverProofLess;
                         entity.IsQualified = false;
 
-                        if (deviation <= recipeDto.YouShiBiFG)
+                        if (deviation <= clientRecipe.YouShiBiFG)
                         {
                             entity.AlarmLevelYSB = AsphaltMixingStationAlarmLevel.Fatal;
                         }
-                        else if (deviation <= recipeDto.YouShiBiFZ)
+                        else if (deviation <= clientRecipe.YouShiBiFZ)
                         {
                             entity.AlarmLevelYSB = AsphaltMixingStationAlarmLevel.Severe;
 
@@ -126,16 +126,16 @@ public class AsphaltMixingStationRecordRepository : EfCoreRepository<IAsphaltMix
                 }
                 else
                 {
-                    if (deviation >= recipeDto.YouShiBiC)
+                    if (deviation >= clientRecipe.YouShiBiC)
                     {
                         entity.AlarmType |= AsphaltMixingStationAlarmType.OverProofHigher;
                         entity.IsQualified = false;
 
-                        if (deviation >= recipeDto.YouShiBiG)
+                        if (deviation >= clientRecipe.YouShiBiG)
                         {
                             entity.AlarmLevelYSB = AsphaltMixingStationAlarmLevel.Fatal;
                         }
-                        else if (deviation >= recipeDto.YouShiBiZ)
+                        else if (deviation >= clientRecipe.YouShiBiZ)
                         {
                             entity.AlarmLevelYSB = AsphaltMixingStationAlarmLevel.Severe;
                         }
@@ -152,7 +152,7 @@ public class AsphaltMixingStationRecordRepository : EfCoreRepository<IAsphaltMix
             #region 骨料超标报警阶层
 
             entity.AlarmLevelGL = AsphaltMixingStationAlarmLevel.Normal;
-            entity.AlarmSettingGL = jsonSerializer.Serialize(new [] { recipeDto.GuLiaoFC, recipeDto.GuLiaoFZ, recipeDto.GuLiaoFG, recipeDto.GuLiaoC, recipeDto.GuLiaoZ, recipeDto.GuLiaoG });
+            entity.AlarmSettingGL = jsonSerializer.Serialize(new [] { clientRecipe.GuLiaoFC, clientRecipe.GuLiaoFZ, clientRecipe.GuLiaoFG, clientRecipe.GuLiaoC, clientRecipe.GuLiaoZ, clientRecipe.GuLiaoG });
             // Without aggregate lines, Max and Min would throw on an empty sequence, so the check
             // is skipped and the level stays Normal.
             if (details.Any(b => b.MaterialType == AsphaltMixingStationMaterialType.Ordinary))
@@ -164,18 +164,18 @@ public class AsphaltMixingStationRecordRepository : EfCoreRepository<IAsphaltMix
                 // low limits with -3; a tie goes to the high side.
                 if (-minDeviation > maxDeviation)
                 {
-                    if (minDeviation < recipeDto.GuLiaoFC)
+                    if (minDeviation < clientRecipe.GuLiaoFC)
                     {
                         // The low side sets the same flag as the high side here, unlike the
                         // asphalt check, which sets OverProofLess.
                         entity.AlarmType |= AsphaltMixingStationAlarmType.OverProofHigher;
                         entity.IsQualified = false;
 
-                        if (minDeviation < recipeDto.GuLiaoFG)
+                        if (minDeviation < clientRecipe.GuLiaoFG)
                         {
                             entity.AlarmLevelGL = AsphaltMixingStationAlarmLevel.Fatal;
                         }
-                        else if (minDeviation < recipeDto.GuLiaoFZ)
+                        else if (minDeviation < clientRecipe.GuLiaoFZ)
                         {
                             entity.AlarmLevelGL = AsphaltMixingStationAlarmLevel.Severe;
                         }
@@ -188,16 +188,16 @@ public class AsphaltMixingStationRecordRepository : EfCoreRepository<IAsphaltMix
                 }
                 else
                 {
-                    if (maxDeviation > recipeDto.GuLiaoC)
+                    if (maxDeviation > clientRecipe.GuLiaoC)
                     {
                         entity.AlarmType |= AsphaltMixingStationAlarmType.OverProofHigher;
                         entity.IsQualified = false;
 
-                        if (maxDeviation > recipeDto.GuLiaoG)
+                        if (maxDeviation > clientRecipe.GuLiaoG)
                         {
                             entity.AlarmLevelGL = AsphaltMixingStationAlarmLevel.Fatal;
                         }
-                        else if (maxDeviation > recipeDto.GuLiaoZ)
+                        else if (maxDeviation > clientRecipe.GuLiaoZ)
                         {
                             entity.AlarmLevelGL = AsphaltMixingStationAlarmLevel.Severe;
                         }
@@ -216,7 +216,7 @@ public class AsphaltMixingStationRecordRepository : EfCoreRepository<IAsphaltMix
             #region 矿粉超标报警阶层
 
             entity.AlarmLevelKF = AsphaltMixingStationAlarmLevel.Normal;
-            entity.AlarmSettingKF = jsonSerializer.Serialize(new [] { recipeDto.KuangFenFC, recipeDto.KuangFenFZ, recipeDto.KuangFenFG, recipeDto.KuangFenC, recipeDto.KuangFenZ, recipeDto.KuangFenG });
+            entity.AlarmSettingKF = jsonSerializer.Serialize(new [] { clientRecipe.KuangFenFC, clientRecipe.KuangFenFZ, clientRecipe.KuangFenFG, clientRecipe.KuangFenC, clientRecipe.KuangFenZ, clientRecipe.KuangFenG });
             // Same layout as the aggregate check, but both sides set MineralPowderOverProof.
             if (details.Any(b => b.MaterialType == AsphaltMixingStationMaterialType.MineralPowder))
             {
@@ -225,16 +225,16 @@ public class AsphaltMixingStationRecordRepository : EfCoreRepository<IAsphaltMix
 
                 if (-minDeviation > maxDeviation)
                 {
-                    if (minDeviation < recipeDto.KuangFenFC)
+                    if (minDeviation < clientRecipe.KuangFenFC)
                     {
                         entity.AlarmType |= AsphaltMixingStationAlarmType.MineralPowderOverProof;
                         entity.IsQualified = false;
 
-                        if (minDeviation < recipeDto.KuangFenFG)
+                        if (minDeviation < clientRecipe.KuangFenFG)
                         {
                             entity.AlarmLevelKF = AsphaltMixingStationAlarmLevel.Fatal;
                         }
-                        else if (minDeviation < recipeDto.KuangFenFZ)
+                        else if (minDeviation < clientRecipe.KuangFenFZ)
                         {
                             entity.AlarmLevelKF = AsphaltMixingStationAlarmLevel.Severe;
                         }
@@ -247,16 +247,16 @@ public class AsphaltMixingStationRecordRepository : EfCoreRepository<IAsphaltMix
                 }
                 else
                 {
-                    if (maxDeviation > recipeDto.KuangFenC)
+                    if (maxDeviation > clientRecipe.KuangFenC)
                     {
                         entity.AlarmType |= AsphaltMixingStationAlarmType.MineralPowderOverProof;
                         entity.IsQualified = false;
 
-                        if (maxDeviation > recipeDto.KuangFenG)
+                        if (maxDeviation > clientRecipe.KuangFenG)
                         {
                             entity.AlarmLevelKF = AsphaltMixingStationAlarmLevel.Fatal;
                         }
-                        else if (maxDeviation > recipeDto.KuangFenZ)
+                        else if (maxDeviation > clientRecipe.KuangFenZ)
                         {
                             entity.AlarmLevelKF = AsphaltMixingStationAlarmLevel.Severe;
                         }
